@@ -1,0 +1,17 @@
+namespace lorrevia.com.UCS.Watch
+{
+  public class INITextLogWatch_File
+  {
+    public enum FileNameCheckTypeCode
+    {
+      RegularExpression,
+      WindowsFileMask
+    }
+
+    public enum TextEncodeTypeCode
+    {
+      Shift_JIS,
+      UTF8
+    }
+  }
+}

@@ -1,0 +1,9 @@
+namespace lorrevia.com.Bridge.Common
+{
+  public enum LineDelimiterTypeCode
+  {
+    CrLf,
+    Cr,
+    Lf
+  }
+}
