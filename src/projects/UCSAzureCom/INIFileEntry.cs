@@ -22,7 +22,7 @@ namespace lorrevia.com.Bridge.Common
       m_Owner.Attach(this);
     }
 
-    public string Key { get { return m_Key; } }
+    internal string Key { get { return m_Key; } }
 
     public string[] Params
     {
