@@ -1,5 +1,7 @@
 namespace lorrevia.com.UCS.Watch
 {
+  #region *** INITextLogWatch_File ***
+
   public class INITextLogWatch_File
   {
     public enum FileNameCheckTypeCode
@@ -14,4 +16,6 @@ namespace lorrevia.com.UCS.Watch
       UTF8
     }
   }
+
+  #endregion
 }
