@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using lorrevia.com.UCS.Azure;
 
 namespace lorrevia.com.UCS.Azure.Example
 {

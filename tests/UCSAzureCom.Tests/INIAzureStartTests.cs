@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using lorrevia.com.Bridge.Common;
-using lorrevia.com.UCS.Azure;
 using lorrevia.com.UCS.Watch;
 using Xunit;
 
