@@ -379,17 +379,17 @@ namespace lorrevia.com.UCS.Azure
 
     private INITextLogWatch_File.FileNameCheckTypeCode GetFileNameCheckType(string inData)
     {
-      string value1 = inData.Trim();
-      if (value1.Length == 0)
+      string trimmedData = inData.Trim();
+      if (trimmedData.Length == 0)
       {
         return INITextLogWatch_File.FileNameCheckTypeCode.RegularExpression;
       }
-      string value2 = value1.ToLower();
-      if (value2 == "regularexpression")
+      string lowerData = trimmedData.ToLower();
+      if (lowerData == "regularexpression")
       {
         return INITextLogWatch_File.FileNameCheckTypeCode.RegularExpression;
       }
-      if (value2 == "windowsfilemask")
+      if (lowerData == "windowsfilemask")
       {
         return INITextLogWatch_File.FileNameCheckTypeCode.WindowsFileMask;
       }
@@ -398,17 +398,17 @@ namespace lorrevia.com.UCS.Azure
 
     private INITextLogWatch_File.TextEncodeTypeCode GetTextEncodeType(string inData)
     {
-      string value1 = inData.Trim();
-      if (value1.Length == 0)
+      string trimmedData = inData.Trim();
+      if (trimmedData.Length == 0)
       {
         return INITextLogWatch_File.TextEncodeTypeCode.Shift_JIS;
       }
-      string value2 = value1.ToLower();
-      if (value2 == "shift_jis")
+      string lowerData = trimmedData.ToLower();
+      if (lowerData == "shift_jis")
       {
         return INITextLogWatch_File.TextEncodeTypeCode.Shift_JIS;
       }
-      if (value2 == "utf8")
+      if (lowerData == "utf8")
       {
         return INITextLogWatch_File.TextEncodeTypeCode.UTF8;
       }
@@ -417,21 +417,21 @@ namespace lorrevia.com.UCS.Azure
 
     private LineDelimiterTypeCode GetLineDelimiterType(string inData)
     {
-      string value1 = inData.Trim();
-      if (value1.Length == 0)
+      string trimmedData = inData.Trim();
+      if (trimmedData.Length == 0)
       {
         return LineDelimiterTypeCode.CrLf;
       }
-      string value2 = value1.ToLower();
-      if (value2 == "crlf")
+      string lowerData = trimmedData.ToLower();
+      if (lowerData == "crlf")
       {
         return LineDelimiterTypeCode.CrLf;
       }
-      if (value2 == "cr")
+      if (lowerData == "cr")
       {
         return LineDelimiterTypeCode.Cr;
       }
-      if (value2 == "lf")
+      if (lowerData == "lf")
       {
         return LineDelimiterTypeCode.Lf;
       }
