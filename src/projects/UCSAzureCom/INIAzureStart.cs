@@ -190,7 +190,7 @@ namespace lorrevia.com.UCS.Azure
     {
       get
       {
-        if (FileVersionTypeNumver < 10300)
+        if (FileVersionTypeNumber < 10300)
         {
           return true;
         }
@@ -198,7 +198,7 @@ namespace lorrevia.com.UCS.Azure
       }
     }
 
-    public int FileVersionTypeNumver
+    public int FileVersionTypeNumber
     {
       get { return int.Parse(FileVersion); }
     }
