@@ -24,7 +24,7 @@ namespace lorrevia.com.UCS.Azure.Tests
       Directory.Delete(Path.GetDirectoryName(m_FilePath), true);
     }
 
-    private INIAzureStart Write(params string[] inLines)
+    private INIAzureStart WriteAndLoad(params string[] inLines)
     {
       File.WriteAllLines(m_FilePath, inLines);
       return new INIAzureStart(m_FilePath);
@@ -33,7 +33,7 @@ namespace lorrevia.com.UCS.Azure.Tests
     [Fact]
     public void LoadReadsValuesListsAndDefaults()
     {
-      INIAzureStart ini = Write("FileID=UCSAZURESTART", "; comment", " skipserviceStart = True", "WebGatePort=8443",
+      INIAzureStart ini = WriteAndLoad("FileID=UCSAZURESTART", "; comment", " skipserviceStart = True", "WebGatePort=8443",
         "RootFolderPath= D:\\Bridge", "ServiceNames=SvcA", "ServiceNames=SvcB",
         "TextFiles=C:\\Log,WindowsFileMask,,*.log", "TextFiles=C:\\Log,windowsfilemask,,*.log", "TextFiles=D:\\Log");
       Assert.True(ini.SkipServiceStart);
@@ -57,7 +57,7 @@ namespace lorrevia.com.UCS.Azure.Tests
     [Fact]
     public void RefreshLoadsOnlyAChangedFile()
     {
-      INIAzureStart ini = Write("InstallerName=setup1");
+      INIAzureStart ini = WriteAndLoad("InstallerName=setup1");
       Assert.False(ini.Refresh());
       File.WriteAllLines(m_FilePath, new[] { "InstallerName=setup2" });
       File.SetLastWriteTimeUtc(m_FilePath, DateTime.UtcNow.AddMinutes(1));
@@ -69,7 +69,7 @@ namespace lorrevia.com.UCS.Azure.Tests
     [Fact]
     public void SaveWritesSettingsAndKeepsOtherKeys()
     {
-      INIAzureStart ini = Write("FileVersion=010200", "NodeInformationCode=42", "TextFiles=C:\\Log", "TextFiles=D:\\Log");
+      INIAzureStart ini = WriteAndLoad("FileVersion=010200", "NodeInformationCode=42", "TextFiles=C:\\Log", "TextFiles=D:\\Log");
       ini.WebGateFQDN = "gate.example";
       ini.SkipLBBEnvironments = true;
       ini.ServiceRuntimeDLLVersions = new[] { "1.0", "2.0" };
@@ -88,7 +88,7 @@ namespace lorrevia.com.UCS.Azure.Tests
     [Fact]
     public void FileVersionTellsType1()
     {
-      INIAzureStart ini = Write("FileID=UCSAZURESTART");
+      INIAzureStart ini = WriteAndLoad("FileID=UCSAZURESTART");
       Assert.Equal("010200", ini.FileVersion);
       Assert.True(ini.IsType1);
       ini.Save();
@@ -120,9 +120,9 @@ namespace lorrevia.com.UCS.Azure.Tests
     [Fact]
     public void BadValuesThrowUserException()
     {
-      Assert.Equal("Error INIFile FileID:OTHER", Assert.Throws<UserException>(() => Write("FileID=OTHER")).Message);
-      Assert.Equal("Error INIFile IgnoreError:yes", Assert.Throws<UserException>(() => Write("IgnoreError=yes")).Message);
-      Assert.Throws<UserException>(() => Write("WebGatePort=https"));
+      Assert.Equal("Error INIFile FileID:OTHER", Assert.Throws<UserException>(() => WriteAndLoad("FileID=OTHER")).Message);
+      Assert.Equal("Error INIFile IgnoreError:yes", Assert.Throws<UserException>(() => WriteAndLoad("IgnoreError=yes")).Message);
+      Assert.Throws<UserException>(() => WriteAndLoad("WebGatePort=https"));
       Assert.Throws<UserException>(() => new INIAzureTextFile("C:\\Log,Glob"));
       Assert.Throws<UserException>(() => new INIAzureTextFile("C:\\Log,,,,,UTF16"));
       Assert.Throws<UserException>(() => new INIAzureTextFile("C:\\Log,,,,,,CrCr"));
